@@ -1,0 +1,95 @@
+using UnityEngine;
+
+/// <summary>
+/// Sweeping camera; clicking it stops the sweep and hides its cone children for StopTime seconds.
+/// </summary>
+public class KeibiCamera : MonoBehaviour
+{
+    [SerializeField] private bool CanStop = true;
+    [SerializeField] private int Houkou = 1;
+    [SerializeField] float CameraSpeed = 1;
+    [SerializeField] bool Click;
+    float time;
+    [SerializeField] public int Stop = 1;
+    [SerializeField] float StopTime = 6;
+    [SerializeField] float Angle_Z;
+    [SerializeField] float Max1;
+    [SerializeField] float Max2;
+    GameObject childCam;
+    /// <summary>
+    /// Starts at 11 so the first click waits about 4 seconds; each later click needs 15 seconds
+    /// since the last.
+    /// </summary>
+    float FiveSecond = 11;
+
+    void Start()
+    {
+        Quaternion a = transform.rotation;
+        Angle_Z = a.eulerAngles.z;
+       
+        childCam = transform.GetChild(0).gameObject;
+        // Sweep spans ±45 degrees around the start angle, e.g. start 0 gives Max1 45 and Max2 315.
+        Max1 = Angle_Z + 45;
+        Max2 = 360 - Angle_Z-45;
+        
+    }
+
+    void Update()
+    {
+        
+        FiveSecond += Time.deltaTime;
+        Transform c = this.transform;
+        if(Click)
+        {
+            FiveSecond = 0;
+            time = 0;
+            Click = false;
+        }
+        if (time < StopTime)
+        {
+            time += Time.deltaTime;
+        }
+        else
+        {
+            Stop = 1;
+            childCam.transform.GetChild(0).gameObject.SetActive(true);
+            childCam.transform.GetChild(1).gameObject.SetActive(true);
+        }
+
+        if (transform.rotation.eulerAngles.z > Max1)
+        {
+            // The 10 degree margins stop the direction from flipping back and forth at the limits.
+            if(transform.rotation.eulerAngles.z < Max2-10)
+            {
+                Houkou = -1;
+            }
+           
+        }
+        if (transform.rotation.eulerAngles.z < Max2)
+        {
+            if(transform.rotation.eulerAngles.z > Max1 + 10)
+            {
+                Houkou = 1;
+            }
+           
+        }
+       // The turn is per frame, not per second, so the sweep speed depends on the frame rate.
+       c.Rotate(0, 0, Stop * Houkou * CameraSpeed);
+
+    }
+    
+    public void OnClickCamera()
+    {
+        
+        // Cameras with CanStop off (red) cannot be stopped.
+        if(CanStop && FiveSecond >15)
+        {
+        Click = true;
+        Stop = 0;
+        childCam.transform.GetChild(0).gameObject.SetActive(false);
+        childCam.transform.GetChild(1).gameObject.SetActive(false);
+        }
+        
+    }
+
+}
