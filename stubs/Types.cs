@@ -93,11 +93,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Only what green needs: nothing here draws.
+    /// </summary>
     public struct Color
     {
-        public float r;
         public float g;
-        public float b;
         public float a;
 
         public static Color green
@@ -147,7 +148,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, G, R, J, H, W, A, S, D, UpArrow, DownArrow, LeftArrow, RightArrow
+        Space, G, R, J, H, W, A, S, D, UpArrow, DownArrow, LeftArrow, RightArrow
     }
 
     /// <summary>
