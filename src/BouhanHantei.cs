@@ -44,8 +44,12 @@ public class BouhanHantei : MonoBehaviour
                     int layerMask = 1;
                     float dis = 10f;
                     RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, dis, layerMask);
-                    // hit.collider is null when nothing on Default lies within 10 units, and this
-                    // line then throws.
+                    // hit.collider is null when nothing on Default lies within 10 units: nothing is
+                    // seen then.
+                    if (hit.collider == null)
+                    {
+                        return;
+                    }
                     if(hit.collider.tag == "Player")
                     {
                         script2.Miss = true;

@@ -28,7 +28,7 @@ public class PlayerKakunin : MonoBehaviour
             float dis = 10f;
             RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, dis, layerMask);
             // hit.collider is null if nothing is within 10 units on the Default layer.
-            if(hit.collider.tag == "Player")
+            if(hit.collider != null && hit.collider.tag == "Player")
             {
                 sc = Keibi.GetComponent<Keibi>();
                 sc.PlayerHakken = true;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -177,6 +178,21 @@ public class JobTests
         Assert.Equal("", gm.KekkaText.text);
         Assert.True(WaitFor(() => gm.KekkaText.text == "Miss..ReTry??", 400));
         Assert.True(cone.activeSelf);
+    }
+
+    [Fact]
+    public void SightRaysThatReachNothingWithinTenUnitsDoNotThrow()
+    {
+        Play("hold LeftArrow 96");
+        Cone("Camera").GetComponent<BoxCollider2D>().size = new Vector2(40, 40);
+        GameObject.Find("Eye").GetComponent<BoxCollider2D>().size = new Vector2(40, 40);
+        TextWriter stderr = Console.Error;
+        StringWriter errors = new StringWriter();
+        Console.SetError(errors);
+        Play("wait 30");
+        Console.SetError(stderr);
+        Assert.Equal("", errors.ToString());
+        Assert.Equal("", gm.KekkaText.text);
     }
 
     [Fact]
