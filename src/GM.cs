@@ -50,9 +50,9 @@ public class GM : MonoBehaviour
     void Update()
     {
         NokoriT.text = "トランプ残り" + script1.NokoriTranpu + "枚";
-        // Clear stays true until StageStart finishes, so a new coroutine starts every frame while
-        // the popup waits.
-        if (Clear)
+        // Clear stays true until StageStart finishes; the open popup keeps another from starting
+        // while it waits.
+        if (Clear && !Pop.activeSelf)
         {
             // Houseki has already raised Stage, so 10 here means the tenth stage was just cleared.
             if(Stage == 10)
@@ -65,7 +65,7 @@ public class GM : MonoBehaviour
             }
             StartCoroutine("StageStart");
         }
-        else if (Miss || Input.GetKeyDown(KeyCode.J))
+        else if ((Miss || Input.GetKeyDown(KeyCode.J)) && !Pop.activeSelf)
         {
             Green.SetActive(false);
             script1.Wait = true;

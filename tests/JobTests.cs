@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -50,6 +52,14 @@ public class JobTests
     static void ClearStage()
     {
         Play("hold UpArrow 30", "click OK", "click");
+    }
+
+    /// <summary>
+    /// The stand-in's running coroutines, which nothing else shows.
+    /// </summary>
+    static int Coroutines()
+    {
+        return ((IList)typeof(Engine).GetField("routines", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Count;
     }
 
     static GameObject Cone(string camera)
@@ -216,7 +226,9 @@ public class JobTests
         Assert.False(gm.Open1[0].activeSelf);
         Play("hold LeftArrow 60");
         Assert.False(gm.Player.activeSelf);
+        int running = Coroutines();
         Play("click OK");
+        Assert.Equal(running - 1, Coroutines());
         Assert.True(crash.activeSelf);
         Assert.Equal(13, player.NokoriTranpu);
         Assert.Equal(gm.SponePoint.transform.GetChild(0).position, player.transform.position);
