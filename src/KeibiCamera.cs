@@ -28,9 +28,10 @@ public class KeibiCamera : MonoBehaviour
         Angle_Z = a.eulerAngles.z;
        
         childCam = transform.GetChild(0).gameObject;
-        // Sweep spans ±45 degrees around the start angle, e.g. start 0 gives Max1 45 and Max2 315.
+        // Sweep spans ±45 degrees around the start angle, e.g. start 0 gives Max1 45 and Max2 315;
+        // Update measures the angle upward from the start angle to compare with them.
         Max1 = Angle_Z + 45;
-        Max2 = 360 - Angle_Z-45;
+        Max2 = Angle_Z + 360 - 45;
         
     }
 
@@ -39,6 +40,7 @@ public class KeibiCamera : MonoBehaviour
         
         FiveSecond += Time.deltaTime;
         Transform c = this.transform;
+        float z = Angle_Z + (transform.rotation.eulerAngles.z - Angle_Z + 360) % 360;
         if(Click)
         {
             FiveSecond = 0;
@@ -56,18 +58,18 @@ public class KeibiCamera : MonoBehaviour
             childCam.transform.GetChild(1).gameObject.SetActive(true);
         }
 
-        if (transform.rotation.eulerAngles.z > Max1)
+        if (z > Max1)
         {
             // The 10 degree margins stop the direction from flipping back and forth at the limits.
-            if(transform.rotation.eulerAngles.z < Max2-10)
+            if(z < Max2-10)
             {
                 Houkou = -1;
             }
            
         }
-        if (transform.rotation.eulerAngles.z < Max2)
+        if (z < Max2)
         {
-            if(transform.rotation.eulerAngles.z > Max1 + 10)
+            if(z > Max1 + 10)
             {
                 Houkou = 1;
             }

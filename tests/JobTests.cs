@@ -191,6 +191,24 @@ public class JobTests
     }
 
     [Fact]
+    public void CameraSweepsFortyFiveDegreesEitherSideOfItsStartAngle()
+    {
+        SceneManager.LoadScene("main");
+        Engine.Frame();
+        Transform camera = GameObject.Find("Camera").transform;
+        camera.localEulerAngles = new Vector3(0, 0, 90);
+        float low = 360, high = 0;
+        for (int i = 0; i < 400; i++)
+        {
+            Engine.Frame();
+            low = Math.Min(low, camera.localEulerAngles.z);
+            high = Math.Max(high, camera.localEulerAngles.z);
+        }
+        Assert.InRange(low, 40f, 46f);
+        Assert.InRange(high, 134f, 140f);
+    }
+
+    [Fact]
     public void SightRaysThatReachNothingWithinTenUnitsDoNotThrow()
     {
         Play("hold LeftArrow 96");
