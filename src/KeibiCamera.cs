@@ -20,7 +20,7 @@ public class KeibiCamera : MonoBehaviour
     /// Starts at 11 so the first click waits about 4 seconds; each later click needs 15 seconds
     /// since the last.
     /// </summary>
-    float FiveSecond = 11;
+    float TimeSinceClick = 11;
 
     void Start()
     {
@@ -38,12 +38,12 @@ public class KeibiCamera : MonoBehaviour
     void Update()
     {
         
-        FiveSecond += Time.deltaTime;
+        TimeSinceClick += Time.deltaTime;
         Transform c = this.transform;
         float z = Angle_Z + (transform.rotation.eulerAngles.z - Angle_Z + 360) % 360;
         if(Click)
         {
-            FiveSecond = 0;
+            TimeSinceClick = 0;
             time = 0;
             Click = false;
         }
@@ -84,7 +84,7 @@ public class KeibiCamera : MonoBehaviour
     {
         
         // Cameras with CanStop off (red) cannot be stopped.
-        if(CanStop && FiveSecond >15)
+        if(CanStop && TimeSinceClick >15)
         {
         Click = true;
         Stop = 0;
