@@ -16,7 +16,7 @@ public class BouhanHantei : MonoBehaviour
     {
         // Grandparent, not parent: the camera script lives two transforms up, so reparenting this
         // object breaks the lookup.
-        Cam = transform.parent.gameObject.transform.parent.gameObject;
+        Cam = transform.parent.parent.gameObject;
         script = Cam.GetComponent<KeibiCamera>();
         script2 = GameObject.Find("GM").GetComponent<GM>();
     }

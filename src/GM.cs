@@ -149,7 +149,7 @@ public class GM : MonoBehaviour
         Player.SetActive(true);
         // SponePoint needs one child per stage in stage order; after the last clear Stage is 10
         // and needs an eleventh child.
-        Player.transform.position = SponePoint.transform.GetChild(Stage).transform.position;
+        Player.transform.position = SponePoint.transform.GetChild(Stage).position;
       
     }
     IEnumerator Yokoku()

@@ -14,12 +14,12 @@ public class GunBall : MonoBehaviour
     void Start()
     {
         sc = GameObject.Find("GM").GetComponent<GM>();
-        rb = gameObject.transform.GetComponent<Rigidbody2D>();
+        rb = GetComponent<Rigidbody2D>();
     }
 
     void Update()
     {
-        rb.velocity = new Vector3(PosDelta.x, PosDelta.y,0) * GunSpeed;
+        rb.velocity = PosDelta * GunSpeed;
     }
 
     void OnTriggerEnter2D(Collider2D collision)

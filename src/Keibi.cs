@@ -30,7 +30,6 @@ public class Keibi : MonoBehaviour
 
         // Child 0 must be the eye holding PlayerKakunin; it is both rotated and read for the aim.
         GameObject Eye = transform.GetChild(0).gameObject;
-        Transform e = Eye.transform;
         
         // Order 1 to 4 goes front, side, back, flipped side, matching the eye's 90 degree turns.
         switch(AnimCount)
@@ -67,7 +66,7 @@ public class Keibi : MonoBehaviour
         if(time > TurnInterval)
         {
             time = 0;
-            e.Rotate(0, 0, 90);
+            Eye.transform.Rotate(0, 0, 90);
             if (AnimCount < 4)
             {
                 AnimCount += 1;

@@ -24,8 +24,7 @@ public class KeibiCamera : MonoBehaviour
 
     void Start()
     {
-        Quaternion a = transform.rotation;
-        Angle_Z = a.eulerAngles.z;
+        Angle_Z = transform.rotation.eulerAngles.z;
        
         childCam = transform.GetChild(0).gameObject;
         // Sweep spans ±45 degrees around the start angle, e.g. start 0 gives Max1 45 and Max2 315;
@@ -39,7 +38,6 @@ public class KeibiCamera : MonoBehaviour
     {
         
         TimeSinceClick += Time.deltaTime;
-        Transform c = this.transform;
         float z = Angle_Z + (transform.rotation.eulerAngles.z - Angle_Z + 360) % 360;
         if(Click)
         {
@@ -76,7 +74,7 @@ public class KeibiCamera : MonoBehaviour
            
         }
        // The turn is per frame, not per second, so the sweep speed depends on the frame rate.
-       c.Rotate(0, 0, Stop * Houkou * CameraSpeed);
+       transform.Rotate(0, 0, Stop * Houkou * CameraSpeed);
 
     }
     
