@@ -73,8 +73,8 @@ public class Rokett : MonoBehaviour
     }
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // Switches are not here; they destroy the rocket themselves in Switch, which does not set
-        // Touch.
+        // Switches are here too: Switch flips the walls and removes the rocket, and Touch is set
+        // here.
         if(collision.tag == "Kabe" || collision.tag == "Police"|| collision.tag == "CrashKabe"|| collision.tag == "Op1"|| collision.tag == "Op2"|| collision.tag == "Swi"|| collision.tag == "NoLookKabe")
         {
             // Touch has to be set before or after Destroy, both work, because Destroy runs at the
